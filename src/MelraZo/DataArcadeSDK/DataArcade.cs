@@ -560,7 +560,7 @@ namespace MelraZo.DataArcadeSDK
 		void Update()
 		{
 			//Check for session inactivity
-			if(m_loginData != null && m_stubbedServer == false)
+			if(m_loginData != null && m_stubbedServer == false && InactivityLimit > 0)
 			{
 				double remaining = InactiveSecondsRemaining;
 				if(remaining <= m_inactivityWarningSecondsLeft)

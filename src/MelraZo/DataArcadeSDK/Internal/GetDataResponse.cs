@@ -1,0 +1,8 @@
+namespace MelraZo.DataArcadeSDK.Internal
+{
+    [System.Serializable]
+    internal class GetDataResponse
+    {
+        public string data;
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelraZo.DataArcadeSDK.Internal
+{
+    [System.Serializable]
+    internal class GetGameTeamDataRequest
+    {
+        public int team_id;
+    }
+}
