@@ -27,6 +27,8 @@ namespace MelraZo.DataArcadeSDK.Tests
         protected void Start(double inactivityLimit = 0)
         {
             PlayerPrefs.DeleteAll();
+            if (Server != null)
+                Server.Stop();
             Server = new DataArcadeServer(new[] { "alice:secret:Red", "bob:pw" }, inactivityLimit);
             Server.Start(0);
             BuildScene(Url);

@@ -54,13 +54,16 @@ namespace MelraZo.DataArcadeSDK.Tests
         }
 
         [Fact]
-        public void InvalidConfigurationDeactivates()
+        public void StartupChecksTheConfiguration()
         {
             var console = Console.Out;
             var log = new StringWriter();
             Console.SetOut(log);
             try
             {
+                Start();
+                Assert.Contains("[DataArcade] Using server \"Example\"", log.ToString());
+                Assert.Contains("[LSL] Version 1.16", log.ToString());
                 BuildScene("");
             }
             finally

@@ -119,18 +119,20 @@ namespace MelraZo.DataArcadeSDK.Stubs
 
         private void Listen(HttpListener listener)
         {
-            try
+            while (true)
             {
-                while (true)
+                HttpListenerContext context;
+                try
                 {
-                    var context = listener.GetContext();
-                    lock (this)
-                        Answer(context);
+                    context = listener.GetContext();
                 }
-            }
-            catch (Exception) when (!listener.IsListening)
-            {
-                //Stopped
+                catch (Exception)
+                {
+                    //Stopped
+                    return;
+                }
+                lock (this)
+                    Answer(context);
             }
         }
 
