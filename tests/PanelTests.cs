@@ -25,7 +25,7 @@ namespace MelraZo.DataArcadeSDK.Tests
             Start();
             Run("login alice secret");
 
-            Assert.Equal("", Run("logout").Split("[streams panel]")[0].Trim());
+            Assert.Equal("", Run("logout").Trim());
             Assert.Equal("", Scene.LogoutUsername.text);
             Assert.DoesNotContain("[logout panel]", Run("autologin"));
         }
