@@ -16,8 +16,18 @@ namespace MelraZo.DataArcadeSDK.Example
 
             var commands = new Commands(scene, Console.Out);
             string line;
-            while ((line = Console.ReadLine()) != null && commands.Execute(line))
+            while ((line = Console.ReadLine()) != null)
             {
+                //As Unity's console does, an exception is logged and the game goes on
+                try
+                {
+                    if (!commands.Execute(line))
+                        break;
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("{0}: {1}", e.GetType().Name, e.Message);
+                }
             }
         }
     }

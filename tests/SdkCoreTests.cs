@@ -27,6 +27,9 @@ namespace MelraZo.DataArcadeSDK.Tests
             Assert.Contains("[login panel] Your account is not registered for this game.", Run("login x y"));
             Assert.False(Scene.DataArcade.LoggedIn);
 
+            BuildScene(null, "{\"error_code\": 12, \"error\": \"Device data refused\"}");
+            Assert.Contains("[login panel] Device data refused", Run("login x y"));
+
             BuildScene(null, "{\"error_code\": 7}");
             Assert.Contains("[error panel: Abort] No session could be found. Please log in.", Run("login x y"));
         }
