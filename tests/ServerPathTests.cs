@@ -55,12 +55,14 @@ namespace MelraZo.DataArcadeSDK.Tests
         }
 
         [Fact]
-        public void TouchSessionSucceeds()
+        public void TouchSessionRestartsTheInactivityTimer()
         {
             Start();
             Run("login alice secret");
+            Run("wait 0.3");
 
             Assert.Contains("success: ", Run("touch"));
+            Assert.InRange(Scene.DataArcade.InactiveSecondsElapsed, 0, 0.2);
         }
 
         [Fact]
