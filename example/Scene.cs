@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using MelraZo.DataArcadeSDK;
 using UnityEngine;
 using UnityEngine.UI;
 
