@@ -336,8 +336,11 @@ namespace MelraZo.DataArcadeSDK
 			UniversalId = m_loginData.universal_id;
 
 			Team team = User.Team;
-			m_logoutPanel.SetUsername(m_loginData.username, (team != null) ? team.name : string.Empty);
-			m_logoutPanel.Show();
+			if(m_logoutPanel != null)
+			{
+				m_logoutPanel.SetUsername(m_loginData.username, (team != null) ? team.name : string.Empty);
+				m_logoutPanel.Show();
+			}
 
 			NotifyClientSuccess();
 
@@ -734,7 +737,7 @@ namespace MelraZo.DataArcadeSDK
 			else
 			{
 				//Hide error panel in successful responses
-				if(m_errorPanel.IsVisible())
+				if(m_errorPanel != null && m_errorPanel.IsVisible())
 					m_errorPanel.Hide();
 
 				if(m_activeRequest.OnSuccess != null)
@@ -786,9 +789,10 @@ namespace MelraZo.DataArcadeSDK
 				m_queue.AddFirst(m_activeRequest);
 				m_activeRequest = null;
 
+				//Without an error panel the game retries or aborts through RetryFailedRequest or AbortSession
 				if(retryOnFail)
 					RetryFailedRequest();
-				else
+				else if(m_errorPanel != null)
 					m_errorPanel.Show(UIErrorPanel.Style.RetryAbort, ConnectionError);
 			}
 			else

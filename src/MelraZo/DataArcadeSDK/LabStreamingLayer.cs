@@ -168,7 +168,9 @@ namespace MelraZo.DataArcadeSDK
             // until BeginSession creates a new resolver.
             m_resolver = null;
 
-            // Clear both list.
+            // Close the inlets, then clear both list.
+            foreach (var inlet in m_inlets)
+                inlet.Close();
             m_outlets.Clear();
             // Once cleared, Update stops driving any inlet and the panel lists no attached
             // entries.

@@ -68,7 +68,7 @@ namespace MelraZo.DataArcadeSDK
         public void Init(Internal.LSL.liblsl.StreamInfo streamInfo, string text, bool attached)
         {
             // Text.
-            m_text.text = string.Format("{0} [{1}, {2}]", streamInfo.name(), streamInfo.type(), streamInfo.source_id());
+            m_text.text = text;
             
             // Store the stream info.
             m_streamInfo = streamInfo;
