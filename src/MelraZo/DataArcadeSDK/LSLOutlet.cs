@@ -31,8 +31,7 @@ namespace MelraZo.DataArcadeSDK
         {
             // Every sample carries exactly two float values (x, y), so the stream info should
             // declare two channels. A new array is allocated per call.
-            var v = new float[] { value.x, value.y };
-            m_outlet.push_sample(v);
+            m_outlet.push_sample(new float[] { value.x, value.y });
         }
     }
 }
